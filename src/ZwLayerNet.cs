@@ -18,8 +18,7 @@ namespace GarreBex
 	public class ZwLayerNet
 	{
 		/// <summary>
-		/// Never assigned here, so GetCurrentLayer returns null unless this field is set elsewhere
-		/// in the class.
+		/// The drawing's current layer, refreshed by each GetCurrentLayer call.
 		/// </summary>
 		private LayerInfo m_Clayer;
 
@@ -551,6 +550,7 @@ namespace GarreBex
 
 		public LayerInfo GetCurrentLayer()
 		{
+			m_Clayer = GetLayerInfoById ( GetCurrentLayerId() );
 			return m_Clayer;
 		}
 

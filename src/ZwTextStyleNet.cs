@@ -293,7 +293,7 @@ namespace GarreBex
             if (!(sId is ObjectId)) return;
             ObjectId objId = (ObjectId)sId;
             if (objId == ObjectId.Null || !objId.IsValid) return;
-            // Unlike the getter, this does not check the implied selection for null.
+            if (null == ZwDocNet.ImpliedSelection) return;
             if (ZwDocNet.ImpliedSelection.Count <= 0) return;
             ZwSoft.ZwCAD.ApplicationServices.Document curDoc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             ZwSoft.ZwCAD.DatabaseServices.TransactionManager tm = curDoc.TransactionManager;

@@ -81,6 +81,17 @@ namespace GarreBex.Tests
         }
 
         [Fact]
+        public void ApplyingAStyleWithNothingSelectedChangesNothing()
+        {
+            Document doc = Drawing.Open();
+            DBText text = new DBText { TextStyle = doc.Database.Textstyle };
+            doc.Database.Add(text);
+
+            new ZwTextStyleNet().SetTextStyleIdOfSelectedObjects(doc.Database.Add(new TextStyleTableRecord { Name = "Notes" }));
+            Assert.Equal(doc.Database.Textstyle, text.TextStyle);
+        }
+
+        [Fact]
         public void DefaultStyleIsSetOnlyWhileNothingIsSelected()
         {
             Document doc = Drawing.Open();
