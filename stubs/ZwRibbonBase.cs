@@ -1,10 +1,13 @@
 // Stand-in for the host's ribbon library: the item types that GarreBex fills for the ribbon's
-// controls, the message centre it posts to, and its resources. Images are typed object, as Mono
-// has no WPF; a string comes from Strings.txt and an image is a blank placeholder of the size asked.
+// controls, the message centre it posts to, and its resources. Images are typed object; a string
+// comes from Strings.txt and an image is a blank, transparent WPF image of the size asked, which
+// Mono, having no WPF, can't load.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace ZwRibbonBase
 {
@@ -113,12 +116,18 @@ namespace ZwRibbonBase
 
         public static object GetBitmap(string name, Size size)
         {
-            return new Bitmap(size.Width, size.Height);
+            return BlankImage(size);
         }
 
         public static object GetIcon(string name, Size size)
         {
-            return new Bitmap(size.Width, size.Height);
+            return BlankImage(size);
+        }
+
+        private static object BlankImage(Size size)
+        {
+            int stride = size.Width * 4;
+            return BitmapSource.Create(size.Width, size.Height, 96, 96, PixelFormats.Pbgra32, null, new byte[stride * size.Height], stride);
         }
     }
 }
