@@ -757,6 +757,7 @@ namespace GarreBex
 
 					if ( null == Layertr )
 					{
+						obj.Close();
 						return null;
 					}
 

@@ -130,10 +130,12 @@ namespace GarreBex
                     return info;
                 }
 
-                // Styles that belong to an external reference are not offered for selection.
+                // Styles that belong to an external reference are not offered for selection. The
+                // record is closed here, so the finally block must not close it again.
                 if (textstyleRecord.IsDependent)
                 {
                     nameObj.Close();
+                    textstyleRecord = null;
                     return info;
                 }
                 info = new ZwRibbonBase.FontMetaInfo();
@@ -348,7 +350,7 @@ namespace GarreBex
                                     textEnt.IsMirroredInY = ((textstyleRecord.FlagBits & 0x0004) != 0);
 
                                     bool IsAnnoOff = textstyleRecord.Annotative == AnnotativeStates.False ? true : false;
-                                    bool IsOri = textstyleRecord.PaperOrientation == PaperOrientationStates.False ? true : false;
+                                    bool IsOri = textstyleRecord.PaperOrientation == PaperOrientationStates.True ? true : false;
                                     
                                     if (textEnt.PaperOrientation != textstyleRecord.PaperOrientation)
                                     {
@@ -373,7 +375,7 @@ namespace GarreBex
                                     if (textstyleRecord.TextSize != 0) mtextEnt.TextHeight = textstyleRecord.TextSize;
 
                                     bool IsAnnoOff = textstyleRecord.Annotative == AnnotativeStates.False ? true : false;
-                                    bool IsOri = textstyleRecord.PaperOrientation == PaperOrientationStates.False ? true : false;
+                                    bool IsOri = textstyleRecord.PaperOrientation == PaperOrientationStates.True ? true : false;
 
                                     if (mtextEnt.PaperOrientation != textstyleRecord.PaperOrientation)
                                     {

@@ -7,6 +7,7 @@ using ZwRibbonBase;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;
+using ZwSoft.ZwCAD.Geometry;
 
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 
@@ -358,7 +359,11 @@ namespace GarreBex
                 }
                 else if (iView == 0)
                 {
-                    item = ViewListDef[0];
+                    // A view along one of the four isometric directions gives its preset, flags 6
+                    // to 9 in this order; any other non-orthographic view gives the Top entry.
+                    var isoDirs = new[] { new Vector3d(-1, -1, 1), new Vector3d(1, -1, 1), new Vector3d(1, 1, 1), new Vector3d(-1, 1, 1) };
+                    var iIso = Array.FindIndex(isoDirs, dir => vtr.ViewDirection.IsCodirectionalTo(dir));
+                    item = ViewListDef[iIso < 0 ? 0 : 6 + iIso];
                 }
             }
             else //具名视图

@@ -1,12 +1,14 @@
 // Stand-in for the CAD host's DatabaseServices API: a drawing database held in memory, with only
 // the members that GarreBex calls and the few that a test or the example needs to build a drawing.
-// It is not the host: there is no file, no undo of a transaction and no open/close bookkeeping.
+// It is not the host: there is no file and no undo of a transaction. An object counts how often it
+// is open, and closing one that is not open throws, as the host does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.Colors;
+using ZwSoft.ZwCAD.Geometry;
 
 namespace ZwSoft.ZwCAD.DatabaseServices
 {
@@ -99,6 +101,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                 m_Object.IsModified = true;
             }
 
+            m_Object.OpenCount++;
             return m_Object;
         }
 
@@ -160,8 +163,16 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public AnnotativeStates Annotative { get; set; }
 
+        internal int OpenCount;
+
         public void Close()
         {
+            if (0 == OpenCount)
+            {
+                throw new Runtime.Exception("eNotOpen");
+            }
+
+            OpenCount--;
         }
     }
 
@@ -264,6 +275,10 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         public bool IsPaperspaceView { get; set; }
         public OrthographicView ViewOrthographic { get; set; }
+        /// <summary>
+        /// From the target towards the camera; a plan view looks down from +Z.
+        /// </summary>
+        public Vector3d ViewDirection { get; set; } = new Vector3d(0, 0, 1);
     }
 
     public class Entity : DBObject

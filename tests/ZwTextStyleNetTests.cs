@@ -13,8 +13,8 @@ namespace GarreBex.Tests
         public void StyleListLeavesOutDependentStylesAndFreesTheBitmapsOfTheLastList()
         {
             Document doc = Drawing.Open();
-            doc.Database.Add(new TextStyleTableRecord { Name = "Notes" });
             doc.Database.Add(new TextStyleTableRecord { Name = "Site|Titles" });
+            doc.Database.Add(new TextStyleTableRecord { Name = "Notes" });
             ZwTextStyleNet textStyleNet = new ZwTextStyleNet();
 
             FontMetaInfo[] first = textStyleNet.GetAllTextStylesFromDb().ToArray();
