@@ -41,14 +41,14 @@ namespace GarreBex
         {
             var list = new List<UCSInfo>();
 
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var db = ZwDocNet.CurDwg();
+            if (db == null)
                 return list;
 
             UcsTable tbl = null;
             try
             {
-                var my_DbObj = doc.UcsTableId.Open(OpenMode.ForRead);
+                var my_DbObj = db.UcsTableId.Open(OpenMode.ForRead);
                 if (null == my_DbObj)
                     return list;
 
@@ -63,19 +63,19 @@ namespace GarreBex
 
                 foreach (var objId in tbl)
                 {
-                    UcsTableRecord account = null;
+                    UcsTableRecord ucsRecord = null;
                     try
                     {
-                        var db = objId.Open(OpenMode.ForRead);
-                        if (null == db)
+                        var dbObj = objId.Open(OpenMode.ForRead);
+                        if (null == dbObj)
                             continue;
 
-                        account = db as UcsTableRecord;
+                        ucsRecord = dbObj as UcsTableRecord;
                         // The finally block only closes a record that cast successfully, so any
                         // other object is closed here.
-                        if (null == account)
+                        if (null == ucsRecord)
                         {
-                            db.Close();
+                            dbObj.Close();
                             continue;
                         }
 
@@ -83,7 +83,7 @@ namespace GarreBex
                         //获取UCS标志
                         var ucsFlag = 10;         //10-自定义坐标系
                         var itemUcs = new UCSInfo();
-                        itemUcs.szUcsName = account.Name;
+                        itemUcs.szUcsName = ucsRecord.Name;
                         itemUcs.ucsFlag = ucsFlag;
                         list.Add(itemUcs);						//图纸中自定义的UCS
                     }
@@ -92,8 +92,8 @@ namespace GarreBex
                     }
                     finally
                     {
-                        if (null != account)
-                            account.Close();
+                        if (null != ucsRecord)
+                            ucsRecord.Close();
                     }
                 }
             }
@@ -152,7 +152,7 @@ namespace GarreBex
         public UCSInfo GetCurUCS()
         {
             var curUCS = new UCSInfo();
-            var bFind = true;
+            var bNotFound = true;
 
             if (UnNamedUCSInfo())//未命名，规则：name ="" 与 世界坐标系
             {
@@ -173,18 +173,17 @@ namespace GarreBex
                     // preset resolves to the preset entry.
                     if (it.ucsFlag > 0 && it.ucsFlag <= 6)
                     {
-                        var string1 = it.szUcsName;
-                        if (string.Compare(string1, szCurName, true) == 0)
+                        if (string.Compare(it.szUcsName, szCurName, true) == 0)
                         {
                             curUCS = it;
-                            bFind = false;
+                            bNotFound = false;
                             break;
                         }
                     }
                 }
 
                 //自定义坐标系
-                if (bFind)
+                if (bNotFound)
                 {
                     curUCS.szUcsName = szCurName;
                     curUCS.ucsFlag = 10;
@@ -269,11 +268,11 @@ namespace GarreBex
             return ret;
         }
 
-        private static ViewCoord GetViewCoord(string pwszName, string sImage, int flag)
+        private static ViewCoord GetViewCoord(string sName, string sImage, int flag)
         {
             var newVc = new ViewCoord();
             newVc.iType = flag;
-            newVc.sName = SupportResourceUtil.GetString(pwszName);
+            newVc.sName = SupportResourceUtil.GetString(sName);
             newVc.iImage = SupportResourceUtil.GetBitmap(sImage, new System.Drawing.Size(32, 32)) as System.Windows.Media.ImageSource;
 
             return newVc;
