@@ -45,11 +45,11 @@ namespace GarreBex
             GetDedualtView();
         }
 
-        private static ViewCoord GetViewCoord(string pwszName, string sImage, int flag)
+        private static ViewCoord GetViewCoord(string sName, string sImage, int flag)
         {
             var newOne = new ViewCoord();
             newOne.iType = flag;
-            newOne.sName = SupportResourceUtil.GetString(pwszName);
+            newOne.sName = SupportResourceUtil.GetString(sName);
             newOne.iImage = SupportResourceUtil.GetBitmap(sImage, new System.Drawing.Size(32, 32)) as System.Windows.Media.ImageSource;
             return newOne;
         }
@@ -103,14 +103,14 @@ namespace GarreBex
         {
             ViewListofMS.Clear();
 
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var db = ZwDocNet.CurDwg();
+            if (db == null)
                 return ViewListofMS;
 
             ViewTable tbl = null;
             try
             {
-                var my_DbObj = doc.ViewTableId.Open(OpenMode.ForRead);
+                var my_DbObj = db.ViewTableId.Open(OpenMode.ForRead);
                 if (null == my_DbObj)
                     return ViewListofMS;
 
@@ -125,27 +125,27 @@ namespace GarreBex
 
                 foreach (var objId in tbl)
                 {
-                    ViewTableRecord account = null;
+                    ViewTableRecord viewRecord = null;
                     try
                     {
-                        var db = objId.Open(OpenMode.ForRead);
-                        if (null == db)
+                        var dbObj = objId.Open(OpenMode.ForRead);
+                        if (null == dbObj)
                             continue;
 
-                        account = db as ViewTableRecord;
-                        if (null == account)
+                        viewRecord = dbObj as ViewTableRecord;
+                        if (null == viewRecord)
                         {
-                            db.Close();
+                            dbObj.Close();
                             continue;
                         }
 
-                        var iem = new ZwViewListInfo();
+                        var newInfo = new ZwViewListInfo();
                         //进行判断，此为模型空间
-                        if (!account.IsPaperspaceView)
+                        if (!viewRecord.IsPaperspaceView)
                         {
-                            iem.ViewName = account.Name;
-                            iem.Flag = 10;
-                            ViewListofMS.Add(iem);
+                            newInfo.ViewName = viewRecord.Name;
+                            newInfo.Flag = 10;
+                            ViewListofMS.Add(newInfo);
                         }
                     }
                     catch (Exception)
@@ -153,8 +153,8 @@ namespace GarreBex
                     }
                     finally
                     {
-                        if (null != account)
-                            account.Close();
+                        if (null != viewRecord)
+                            viewRecord.Close();
                     }
                 }
             }
@@ -175,14 +175,14 @@ namespace GarreBex
         {
             ViewListofPS.Clear();
 
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var db = ZwDocNet.CurDwg();
+            if (db == null)
                 return ViewListofPS;
 
             ViewTable tbl = null;
             try
             {
-                var my_DbObj = doc.ViewTableId.Open(OpenMode.ForRead);
+                var my_DbObj = db.ViewTableId.Open(OpenMode.ForRead);
                 if (null == my_DbObj)
                     return ViewListofPS;
 
@@ -195,27 +195,27 @@ namespace GarreBex
 
                 foreach (var objId in tbl)
                 {
-                    ViewTableRecord account = null;
+                    ViewTableRecord viewRecord = null;
                     try
                     {
-                        var db = objId.Open(OpenMode.ForRead);
-                        if (null == db)
+                        var dbObj = objId.Open(OpenMode.ForRead);
+                        if (null == dbObj)
                             continue;
 
-                        account = db as ViewTableRecord;
-                        if (null == account)
+                        viewRecord = dbObj as ViewTableRecord;
+                        if (null == viewRecord)
                         {
-                            db.Close();
+                            dbObj.Close();
                             continue;
                         }
 
-                        var iem = new ZwViewListInfo();
+                        var newInfo = new ZwViewListInfo();
                         //进行判断，此为图纸空间
-                        if (account.IsPaperspaceView)
+                        if (viewRecord.IsPaperspaceView)
                         {
-                            iem.ViewName = account.Name;
-                            iem.Flag = 11;
-                            ViewListofPS.Add(iem);
+                            newInfo.ViewName = viewRecord.Name;
+                            newInfo.Flag = 11;
+                            ViewListofPS.Add(newInfo);
                         }
                     }
                     catch (Exception)
@@ -223,8 +223,8 @@ namespace GarreBex
                     }
                     finally
                     {
-                        if (null != account)
-                            account.Close();
+                        if (null != viewRecord)
+                            viewRecord.Close();
                     }
                 }
             }
@@ -243,8 +243,8 @@ namespace GarreBex
         //测试当前性空间
         public bool IsPaperSpaceofView()
         {
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var db = ZwDocNet.CurDwg();
+            if (db == null)
                 return false;
 
             var obj = Application.GetSystemVariable("TILEMODE");
@@ -310,27 +310,25 @@ namespace GarreBex
         {
             var item = new ZwViewListInfo();
 
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var db = ZwDocNet.CurDwg();
+            if (db == null)
                 return item;
 
             var zcDoc = Application.DocumentManager.MdiActiveDocument;
-            var db = zcDoc.Database;
             var ed = zcDoc.Editor;
 
             var vtr = ed.GetCurrentView();
 
             if (vtr.Name == "")
             {
-                var iView = 0;
-                var ii = vtr.ViewOrthographic;
-                iView = (int)ii;
+                var orthoView = vtr.ViewOrthographic;
+                var iView = (int)orthoView;
                 // The orthographic enum values are renumbered to 1 to 6 and then read from
                 // ViewListDef[iView - 1]. Example: a Left view gives 3, which reads
                 // ViewListDef[2], the Left entry.
                 if (0 < iView && iView <= 6)
                 {
-                    switch (ii)
+                    switch (orthoView)
                     {
                         case OrthographicView.TopView:
                             iView = 1;

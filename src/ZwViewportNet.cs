@@ -52,14 +52,13 @@ namespace GarreBex
         public bool EnableofVpBox()
         {
             //是否打开图纸
-            var doc = ZwDocNet.CurDwg();
-            if (doc == null)
+            var curDwg = ZwDocNet.CurDwg();
+            if (curDwg == null)
                 return false;
 
             var zcDoc = Application.DocumentManager.MdiActiveDocument;
             var db = zcDoc.Database;
-            var bPs = db.TileMode;
-            return bPs;
+            return db.TileMode;
         }
     }
 }
