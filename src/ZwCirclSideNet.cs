@@ -16,9 +16,7 @@ namespace GarreBex
         /// </summary>
         public int GetCurCircleSide()
         {
-            var iRet = Utilities.CircleSide();
-
-            return iRet;
+            return Utilities.CircleSide();
         }
     }
 }
