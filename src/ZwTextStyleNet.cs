@@ -226,7 +226,7 @@ namespace GarreBex
             if (null == ZwDocNet.CurDwg()) return textstyleId;
             if (ZwDocNet.ImpliedSelection == null || ZwDocNet.ImpliedSelection.Count <= 0) return textstyleId;
             ObjectId[] objIdAry = ZwDocNet.ImpliedSelection.GetObjectIds();
-            bool flag = true;
+            bool bSameStyle = true;
             foreach (ObjectId objId in objIdAry)
             {
                 ObjectId textstyleIdOfObject=ObjectId.Null;
@@ -253,10 +253,10 @@ namespace GarreBex
                         break;
                     }
 
-                    // Once two different styles have been seen, flag stays false and the result
-                    // stays Null. The loop still goes on, so a later object without text can still
-                    // set ObjectWithNoTextSelected.
-                    if (flag)
+                    // Once two different styles have been seen, bSameStyle stays false and the
+                    // result stays Null. The loop still goes on, so a later object without text can
+                    // still set ObjectWithNoTextSelected.
+                    if (bSameStyle)
                     {
                         if (textstyleId == ObjectId.Null)
                         {
@@ -265,7 +265,7 @@ namespace GarreBex
                         if (textstyleId != textstyleIdOfObject)
                         {
                             textstyleId = ObjectId.Null;
-                            flag = false;
+                            bSameStyle = false;
                         }
 
                     }         
@@ -293,8 +293,8 @@ namespace GarreBex
         {
             if (null == ZwDocNet.CurDwg()) return;
             if (!(sId is ObjectId)) return;
-            ObjectId objId = (ObjectId)sId;
-            if (objId == ObjectId.Null || !objId.IsValid) return;
+            ObjectId textStyleId = (ObjectId)sId;
+            if (textStyleId == ObjectId.Null || !textStyleId.IsValid) return;
             if (null == ZwDocNet.ImpliedSelection) return;
             if (ZwDocNet.ImpliedSelection.Count <= 0) return;
             ZwSoft.ZwCAD.ApplicationServices.Document curDoc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
@@ -307,7 +307,7 @@ namespace GarreBex
                     {
                         TextStyleTableRecord textstyleRecord = null;
 
-                        textstyleRecord = trans.GetObject(objId, OpenMode.ForRead) as TextStyleTableRecord;
+                        textstyleRecord = trans.GetObject(textStyleId, OpenMode.ForRead) as TextStyleTableRecord;
                         if (null == textstyleRecord)
                         {
                             return ;
@@ -317,18 +317,18 @@ namespace GarreBex
                         ZwDocNet.RemoveObjectsOnLockedLayer(trans);
 
                         ObjectId[] objIdAry = ZwDocNet.ImpliedSelection.GetObjectIds();
-                        foreach (ObjectId objId1 in objIdAry)
+                        foreach (ObjectId entId in objIdAry)
                         {
                             // Objects that are checked out in a long transaction are skipped
                             // instead of being opened for write.
-                            if (!Utils.IsObjectsNotInLongTrans(objId1))
+                            if (!Utils.IsObjectsNotInLongTrans(entId))
                             {
                                 continue;
                             }
 
                             //We have to check if an ObjectId is a derived class of Entity even if this ObjectId 
                             //is derived from the selection set of Entity type.
-                            Entity ent = trans.GetObject(objId1, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(entId, OpenMode.ForWrite) as Entity;
                             if (null == ent)
                             {
                                 continue;
@@ -338,7 +338,7 @@ namespace GarreBex
                                 if ((ent is DBText))
                                 {
                                     DBText textEnt = ent as DBText;
-                                    textEnt.TextStyle = objId;
+                                    textEnt.TextStyle = textStyleId;
                                     // A style height of 0 means the style has no fixed height, so
                                     // the entity keeps its own height.
                                     if (textstyleRecord.TextSize != 0) textEnt.Height = textstyleRecord.TextSize;
@@ -371,7 +371,7 @@ namespace GarreBex
                                 {
                                     
                                     MText mtextEnt =  ent as MText;
-                                    mtextEnt.TextStyle = objId;
+                                    mtextEnt.TextStyle = textStyleId;
                                     if (textstyleRecord.TextSize != 0) mtextEnt.TextHeight = textstyleRecord.TextSize;
 
                                     bool IsAnnoOff = textstyleRecord.Annotative == AnnotativeStates.False ? true : false;
@@ -390,19 +390,19 @@ namespace GarreBex
                                 }
                                 else if ((ent is Leader))
                                 {
-                                    (ent as Leader).Dimtxsty = objId;
+                                    (ent as Leader).Dimtxsty = textStyleId;
                                 }
                                 else if ((ent is Dimension))
                                 {
-                                    (ent as Dimension).Dimtxsty = objId;
+                                    (ent as Dimension).Dimtxsty = textStyleId;
                                 }
                                 else if((ent is MLeader))
                                 {
-                                    (ent as MLeader).TextStyleId = objId;
+                                    (ent as MLeader).TextStyleId = textStyleId;
                                     MText mtxt = (ent as MLeader).MLeaderText;
                                     if (mtxt != null)
                                     {
-                                        mtxt.TextStyle = objId;
+                                        mtxt.TextStyle = textStyleId;
                                     }
                                 }
                             }
