@@ -103,12 +103,12 @@ namespace GarreBex
 				Color layerColor = layerTR.Color;
 
 				// initial layer color ( 0, 0, 0 ) black or ( 255, 255, 255 ) white
-				bool bIsUsingTileMode = Convert.ToInt32 ( ZwSoft.ZwCAD.ApplicationServices.Application.GetSystemVariable ( "TILEMODE" ) ) == 0 ? true : false;
+				bool bIsPaperSpace = Convert.ToInt32 ( ZwSoft.ZwCAD.ApplicationServices.Application.GetSystemVariable ( "TILEMODE" ) ) == 0 ? true : false;
 				// Index 7 and 255 are drawn in the contrasting colour of the background, so a
 				// fixed RGB is substituted for display.
 				if ( ( 7 == layerColor.ColorIndex ) || ( 255 == layerColor.ColorIndex ) )
 				{
-					if ( bIsUsingTileMode )
+					if ( bIsPaperSpace )
 					{
 						layerColor = Color.FromRgb ( ( byte )0, ( byte )0, ( byte )0 );
 					}
@@ -205,7 +205,7 @@ namespace GarreBex
 			}
 
             // initial layer color ( 0, 0, 0 ) black or ( 255, 255, 255 ) white
-            bool bIsUsingTileMode = Convert.ToInt32(ZwSoft.ZwCAD.ApplicationServices.Application.GetSystemVariable("TILEMODE")) == 0 ? true : false;
+            bool bIsPaperSpace = Convert.ToInt32(ZwSoft.ZwCAD.ApplicationServices.Application.GetSystemVariable("TILEMODE")) == 0 ? true : false;
 
 			try
 			{
@@ -260,7 +260,7 @@ namespace GarreBex
 						// initial layer color ( 0, 0, 0 ) black or ( 255, 255, 255 ) white
 						if ( ( 7 == layerColor.ColorIndex ) || ( 255 == layerColor.ColorIndex ) )
 						{
-							if ( bIsUsingTileMode )
+							if ( bIsPaperSpace )
 							{
 								layerColor = Color.FromRgb ( ( byte )0, ( byte )0, ( byte )0 );
 							}
@@ -400,7 +400,7 @@ namespace GarreBex
 			try
 			{
 				SelectionSet SSet = ZwDocNet.ImpliedSelection;
-				if ( ( null == SSet ) || ( null == SSet ) )
+				if ( null == SSet )
 				{
 					return objLayerSelectedId;
 				}
@@ -502,9 +502,9 @@ namespace GarreBex
 								}
 
 								Entity entity = trans.GetObject ( objId, OpenMode.ForWrite ) as Entity;
-								if ( ( null != entity ) && ( entity.LayerId != (ObjectId)info.ObjectId ) )
+								if ( ( null != entity ) && ( entity.LayerId != layerId ) )
 								{
-									entity.LayerId = (ObjectId)info.ObjectId;
+									entity.LayerId = layerId;
 								}
 							}
 
@@ -532,7 +532,7 @@ namespace GarreBex
 								return false;
 							}
 							
-							doc.Database.Clayer = ( ObjectId )info.ObjectId;
+							doc.Database.Clayer = layerId;
 						}
 
 						trans.Commit();
@@ -640,7 +640,7 @@ namespace GarreBex
 
 							case 4:
 							{
-                                Color color = ZwNetBase.GetColorFromColorDialog(ZwColorNet.GetColorOfLayer((ObjectId)info.ObjectId), false);
+                                Color color = ZwNetBase.GetColorFromColorDialog(ZwColorNet.GetColorOfLayer(layerId), false);
 								// A null colour means the dialog was cancelled; the layer keeps
 								// its colour.
 								if ( null != color )
@@ -761,7 +761,6 @@ namespace GarreBex
 						return null;
 					}
 
-					layerInfo.LayerColor = new System.Windows.Media.Color();
 					layerInfo.LayerColor = System.Windows.Media.Color.FromArgb ( Layertr.Color.ColorValue.A, Layertr.Color.ColorValue.R, Layertr.Color.ColorValue.G, Layertr.Color.ColorValue.B );
 					if ( 0 == Convert.ToInt32 ( tm ) )
 					{
